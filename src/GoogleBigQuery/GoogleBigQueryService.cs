@@ -1,0 +1,149 @@
+using BoardSharedStructures;
+using BoardSharedStructures.GoogleBigQuery.Model;
+using BoardAdapters;
+using BoardSharedStructures.GoogleBigQuery;
+using BoardUtilities;
+using Google.Apis.Auth.OAuth2;
+using Google.Apis.Bigquery.v2;
+using Google.Apis.Bigquery.v2.Data;
+using Google.Apis.Http;
+using Google.Apis.Requests;
+using Google.Apis.Services;
+using RestSharp;
+using Simple.OData.Client;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+
+namespace BoardAdapters.GoogleBigQuery
+{
+    public class GoogleBigQueryService
+    {
+        private BigqueryService _service;
+        private string _projectId;
+        private string _datasetId;
+        public bool Login(GoogleBigQueryConnection connection)
+        {
+            bool result = false;
+            if (connection != null)
+            {
+                try
+                {
+                    String serviceAccountEmail = connection.ServiceAccountEmail;
+                    var certificate = new X509Certificate2(connection.CertificateFilePath, connection.Password, X509KeyStorageFlags.Exportable);
+                    _projectId = connection.ProjectID;
+                    _datasetId = connection.DatasetID;
+
+                    ServiceAccountCredential credential = new ServiceAccountCredential(
+                        new ServiceAccountCredential.Initializer(serviceAccountEmail)
+                        {
+                            Scopes = new[] { BigqueryService.Scope.Bigquery }
+                        }.FromCertificate(certificate));
+
+                    // Create the BigQuery service.
+                    _service = new BigqueryService(new BaseClientService.Initializer()
+                    {
+                        HttpClientInitializer = credential,
+                        ApplicationName = "BigQuery API Sample"
+                    });
+                    result = true;
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return result;
+        }
+
+        public List<BoardConnectorTable> GetTables(GoogleBigQueryConnection connection)
+        {
+            if (_service == null)
+            {
+                Login(connection);
+            }
+            List<TableList.TablesData> tables = _service.Tables.List(connection.ProjectID, connection.DatasetID).Execute().Tables.ToList();
+            List<BoardConnectorTable> bigQueryTables = new List<BoardConnectorTable>();
+            foreach (var t in tables)
+            {
+                BigQueryTable biqQueryTable = new BigQueryTable
+                {
+                    Name = t.TableReference.TableId
+                };
+                biqQueryTable.Fields = GetFields(connection, t.TableReference.TableId);
+                bigQueryTables.Add(biqQueryTable);
+            }
+
+            return bigQueryTables;
+        }
+
+        public List<BoardConnectorField> GetFields(GoogleBigQueryConnection connection,string tableID)
+        {
+            if (_service == null)
+            {
+                Login(connection);
+            }
+            List<BoardConnectorField> bigQueryFields = new List<BoardConnectorField>();
+            var fields = _service.Tables.Get(connection.ProjectID, connection.DatasetID, tableID).Execute().Schema.Fields;
+            foreach (var t in fields)
+            {
+                BigQueryField biqQueryField = new BigQueryField
+                {
+                    Name = t.Name,
+                    Type=t.Type
+                };
+                bigQueryFields.Add(biqQueryField);
+            }
+            return bigQueryFields;
+        }
+
+        public DataTable ExecuteQuery(BoardConnectorQuery query, GoogleBigQueryConnection connection)
+        {
+            try
+            {
+                if (_service == null)
+                {
+                    Login(connection);
+                }
+                JobsResource jobs = _service.Jobs;
+                var request = new QueryRequest() { Query = query.Statement };
+                var response = jobs.Query(request, _projectId).Execute();
+                return GenerateDataTable(response);
+            }
+            catch (Exception e)
+            {
+                BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath, String.Format("[{0}] Error executing query [{1}]", DateTime.Now, e.Message), false);
+                return null;
+            }
+            
+        }
+
+        private DataTable GenerateDataTable(QueryResponse response)
+        {
+            DataTable result = new DataTable();
+            result.TableName = "RESULT";
+            foreach (var t in response.Schema.Fields)
+            {
+                result.Columns.Add(t.Name);
+            }
+            foreach (var r in response.Rows)
+            {
+                List<string> row = new List<string>();
+                foreach (var rr in r.F)
+                {
+                    if (rr.V != null)
+                    {
+                        row.Add(rr.V.ToString());
+                    }
+                    else
+                    {
+                        row.Add("");
+                    }
+                }
+                result.Rows.Add(row.ToArray());
+            }
+            return result;
+        }
+    }
+}
