@@ -614,3 +614,175 @@ namespace BoardAdapters.sforce
         }
     }
 }
+
+namespace BoardAdapters.sforce
+{
+    using System;
+    using System.ComponentModel;
+    using System.Diagnostics;
+    using System.Web.Services;
+    using System.Web.Services.Description;
+    using System.Web.Services.Protocols;
+    using System.Xml;
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// SOAP client of the Salesforce partner API; its address is the setting BoardAdapters_sforce_SforceService
+    /// </summary>
+    [DesignerCategory("code")]
+    [DebuggerStepThrough]
+    [WebServiceBinding(Name = "SoapBinding", Namespace = "urn:partner.soap.sforce.com")]
+    public class SforceService : SoapHttpClientProtocol
+    {
+        private const string Ns = "urn:partner.soap.sforce.com";
+
+        public SessionHeader SessionHeaderValue;
+
+        public SforceService()
+        {
+            this.Url = global::BoardAdapters.Properties.Settings.Default.BoardAdapters_sforce_SforceService;
+        }
+
+        [SoapDocumentMethod("", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("result")]
+        public LoginResult login(string username, string password)
+        {
+            return (LoginResult)this.Invoke("login", new object[] { username, password })[0];
+        }
+
+        [SoapHeader("SessionHeaderValue")]
+        [SoapDocumentMethod("", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public void logout()
+        {
+            this.Invoke("logout", new object[0]);
+        }
+
+        [SoapHeader("SessionHeaderValue")]
+        [SoapDocumentMethod("", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("result")]
+        public QueryResult queryAll(string queryString)
+        {
+            return (QueryResult)this.Invoke("queryAll", new object[] { queryString })[0];
+        }
+
+        [SoapHeader("SessionHeaderValue")]
+        [SoapDocumentMethod("", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("result")]
+        public QueryResult queryMore(string queryLocator)
+        {
+            return (QueryResult)this.Invoke("queryMore", new object[] { queryLocator })[0];
+        }
+
+        [SoapHeader("SessionHeaderValue")]
+        [SoapDocumentMethod("", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("result")]
+        public DescribeGlobalResult describeGlobal()
+        {
+            return (DescribeGlobalResult)this.Invoke("describeGlobal", new object[0])[0];
+        }
+
+        [SoapHeader("SessionHeaderValue")]
+        [SoapDocumentMethod("", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("result")]
+        public DescribeSObjectResult[] describeSObjects([XmlElement("sObjectType")] string[] sObjectType)
+        {
+            return (DescribeSObjectResult[])this.Invoke("describeSObjects", new object[] { sObjectType })[0];
+        }
+    }
+
+    [Serializable]
+    [XmlType(Namespace = "urn:partner.soap.sforce.com")]
+    [XmlRoot(Namespace = "urn:partner.soap.sforce.com", IsNullable = false)]
+    public class SessionHeader : SoapHeader
+    {
+        public string sessionId { get; set; }
+    }
+
+    [Serializable]
+    [XmlType(Namespace = "urn:partner.soap.sforce.com")]
+    public class LoginResult
+    {
+        public bool passwordExpired { get; set; }
+
+        public string serverUrl { get; set; }
+
+        public string sessionId { get; set; }
+    }
+
+    [Serializable]
+    [XmlType(Namespace = "urn:partner.soap.sforce.com")]
+    public class QueryResult
+    {
+        public bool done { get; set; }
+
+        [XmlElement(IsNullable = true)]
+        public string queryLocator { get; set; }
+
+        [XmlElement("records")]
+        public sObject[] records { get; set; }
+
+        public int size { get; set; }
+    }
+
+    [Serializable]
+    [XmlType(Namespace = "urn:sobject.partner.soap.sforce.com")]
+    public class sObject
+    {
+        [XmlElement(IsNullable = true)]
+        public string Id { get; set; }
+
+        [XmlAnyElement]
+        public XmlElement[] Any { get; set; }
+    }
+
+    [Serializable]
+    [XmlType(Namespace = "urn:partner.soap.sforce.com")]
+    public class DescribeGlobalResult
+    {
+        [XmlElement("sobjects")]
+        public DescribeGlobalSObjectResult[] sobjects { get; set; }
+    }
+
+    [Serializable]
+    [XmlType(Namespace = "urn:partner.soap.sforce.com")]
+    public class DescribeGlobalSObjectResult
+    {
+        public string name { get; set; }
+    }
+
+    [Serializable]
+    [XmlType(Namespace = "urn:partner.soap.sforce.com")]
+    public class DescribeSObjectResult
+    {
+        [XmlElement("fields")]
+        public Field[] fields { get; set; }
+    }
+
+    [Serializable]
+    [XmlType(Namespace = "urn:partner.soap.sforce.com")]
+    public class Field
+    {
+        public string name { get; set; }
+    }
+
+    // Types named by the generated classes of this proxy; no job reads their members.
+    public class DescribeLayoutButton { }
+
+    public class DescribeLayoutItem { }
+
+    public class Error { }
+
+    public class DescribeColor { }
+
+    public class DescribeIcon { }
+
+    public enum orderByDirection { }
+
+    public enum fieldType { }
+
+    public enum orderByNullsPosition { }
+
+    public enum soqlOperator { }
+
+    public enum soqlConjunction { }
+}

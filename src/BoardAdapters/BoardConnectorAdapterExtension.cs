@@ -72,9 +72,9 @@ namespace BoardAdapters
         /// <param name="adapter">Instance of the surrounding Adapter class in use</param>
         /// <param name="connection">Connection object to manage</param>
         /// <returns>Table of all available Tables</returns>
-        public static List<BoardConnectorTable> GetAllTables(this BoardConnectorAdapter adapter, BoardConnectorConnection connection)
+        public static IList<BoardConnectorTable> GetAllTables(this BoardConnectorAdapter adapter, BoardConnectorConnection connection)
         {
-            return InvokeExtensionMethod<List<BoardConnectorTable>>(MethodBase.GetCurrentMethod().Name, adapter, new object[] { adapter, connection });
+            return InvokeExtensionMethod<IList<BoardConnectorTable>>(MethodBase.GetCurrentMethod().Name, adapter, new object[] { adapter, connection });
         }
 
         /// <summary>
@@ -84,9 +84,9 @@ namespace BoardAdapters
         /// <param name="table">Table to read the fields from</param>
         /// <param name="connection">Connection object to manage</param>
         /// <returns>Table of all available fields in the source</returns>
-        public static List<BoardConnectorField> GetAllFields(this BoardConnectorAdapter adapter, BoardConnectorTable table, BoardConnectorConnection connection)
+        public static IList<BoardConnectorField> GetAllFields(this BoardConnectorAdapter adapter, BoardConnectorTable table, BoardConnectorConnection connection)
         {
-            return InvokeExtensionMethod<List<BoardConnectorField>>(MethodBase.GetCurrentMethod().Name, adapter, new object[] { adapter, table, connection });
+            return InvokeExtensionMethod<IList<BoardConnectorField>>(MethodBase.GetCurrentMethod().Name, adapter, new object[] { adapter, table, connection });
         }
 
         /// <summary>

@@ -125,7 +125,7 @@ namespace BoardAdapters
         public static List<BoardConnectorField> GetAllFields(this GoogleBigQueryAdapter adapter, BoardConnectorTable table, BoardConnectorConnection connection)
         {
             var gbqService = new GoogleBigQueryService();
-            return gbqService.GetFields(connection as GoogleBigQueryConnection, "tableID");
+            return gbqService.GetFields(connection as GoogleBigQueryConnection, table.Name);
         }
     }
 }

@@ -111,6 +111,7 @@ namespace BoardAdapters
         public static bool Logout(this SalesforceAdapter adapter, BoardConnectorConnection connection)
         {
             var sfService = new SalesforceService();
+            sfService.Login(connection as SalesforceConnection);
             return sfService.Logout();
         }
 

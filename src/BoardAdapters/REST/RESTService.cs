@@ -12,6 +12,7 @@ using BoardSharedStructures;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
+using RestSharp.Authenticators;
 using BoardUtilities;
 
 namespace BoardAdapters.REST

@@ -10,7 +10,7 @@ using System.Xml.Serialization;
 using BoardSharedStructures;
 using BoardSharedStructures.Salesforce;
 using BoardSharedStructures.Salesforce.Model;
-using BoardSharedStructures.sforce;
+using BoardAdapters.sforce;
 using BoardUtilities;
 
 namespace BoardAdapters.Salesforce

@@ -1,0 +1,9 @@
+namespace BoardSharedStructures.GoogleBigQuery
+{
+    /// <summary>
+    /// A query of a Google BigQuery source
+    /// </summary>
+    public class GoogleBigQueryQuery : BoardConnectorQuery
+    {
+    }
+}

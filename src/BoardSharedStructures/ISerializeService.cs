@@ -1,0 +1,9 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// Serialization service handed to every adapter
+    /// </summary>
+    public interface ISerializeService
+    {
+    }
+}

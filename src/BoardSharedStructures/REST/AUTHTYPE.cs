@@ -1,0 +1,13 @@
+namespace BoardSharedStructures.REST
+{
+    /// <summary>
+    /// How a REST connection authenticates
+    /// </summary>
+    public enum AUTHTYPE
+    {
+        None,
+        QueryString,
+        Simple,
+        NTLM
+    }
+}
