@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
@@ -22,6 +23,11 @@ namespace BoardAdapters.Tests
             Directory.CreateDirectory(ServerFoldersDataset);
             ServerSettings.Default.BoardPath = BoardPath;
             Environment.SetEnvironmentVariable("BIGQUERY_URL", Url + "bigquery/v2/");
+            // App.config holds the Salesforce address, but Mono reads settings from the entry assembly's
+            // config, which a test domain lacks: set it from there.
+            var settings = typeof(AdaptersFactoryForServer).Assembly.GetType("BoardAdapters.Properties.Settings");
+            var salesforce = (ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/" + settings.FullName);
+            ((ApplicationSettingsBase)settings.GetProperty("Default").GetValue(null))["BoardAdapters_sforce_SforceService"] = salesforce.Settings.Get("BoardAdapters_sforce_SforceService").Value.ValueXml.InnerText;
 
             var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(folder.FullName, "stubs", "server.py")))
