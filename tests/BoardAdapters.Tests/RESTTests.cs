@@ -65,7 +65,8 @@ namespace BoardAdapters.Tests
 
             var refused = Run("private/budget.json", new RESTConnection { AuthType = AUTHTYPE.Simple, Username = "board", Password = "wrong" });
             Assert.Empty(refused.Rows);
-            Assert.Contains("Error executing query", File.ReadAllText(BoardConnectorAdapterExtension.LogPath));
+            using (var log = new StreamReader(new FileStream(BoardConnectorAdapterExtension.LogPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                Assert.Contains("Error executing query", log.ReadToEnd());
         }
 
         [Fact]

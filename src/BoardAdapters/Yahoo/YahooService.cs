@@ -13,22 +13,14 @@ using RestSharp;
 
 namespace BoardAdapters.Yahoo
 {
+    /// <summary>
+    /// Runs YQL statements on the Yahoo query language service
+    /// </summary>
     public class YahooService
     {
-        private RestClient _client;
-        public RestClient Client
-        {
-            get { return _client; }
-            set { _client = value; }
-        }
+        public RestClient Client { get; set; }
 
-        private DataTable _tableResult = new DataTable();
-
-        public DataTable TableResult
-        {
-            get { return _tableResult; }
-            set { _tableResult = value; }
-        }
+        public DataTable TableResult { get; set; } = new DataTable();
 
         public bool Login(YahooConnection connection)
         {
