@@ -20,8 +20,8 @@ namespace BoardAdapters.Tests
         public StandInFixture()
         {
             BoardPath = Path.Combine(Path.GetTempPath(), "board-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(ServerFoldersDataset);
             ServerSettings.Default.BoardPath = BoardPath;
+            Directory.CreateDirectory(ServerFolders.DatasetPath);
             Environment.SetEnvironmentVariable("BIGQUERY_URL", Url + "bigquery/v2/");
             // App.config holds the Salesforce address, but Mono reads settings from the entry assembly's
             // config, which a test domain lacks: set it from there.
@@ -51,8 +51,6 @@ namespace BoardAdapters.Tests
         public string BoardPath { get; }
 
         public string StubsPath { get; }
-
-        private string ServerFoldersDataset => Path.Combine(BoardPath, "Board", "DataSet");
 
         public void Dispose()
         {
