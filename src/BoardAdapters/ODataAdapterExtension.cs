@@ -134,8 +134,11 @@ namespace BoardAdapters
         /// <returns>List with fields from table</returns>
         public static ObservableCollection<BoardConnectorField> GetAllFields(this ODataAdapter adapter, BoardConnectorTable table, BoardConnectorConnection connection)
         {
+            var waitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
             var oDataService = new ODataService();
-            return oDataService.GetAllFields();
+            oDataService.GetAllTables(connection, waitHandle);
+            waitHandle.WaitOne();
+            return oDataService.GetAllFields(table);
         }
 
         /// <summary>

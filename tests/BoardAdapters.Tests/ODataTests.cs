@@ -83,10 +83,13 @@ namespace BoardAdapters.Tests
         }
 
         [Fact]
-        public void GetAllFieldsComesBackAsAList()
+        public void GetAllFieldsListsTheStructuralPropertiesOfTheNamedEntitySet()
         {
+            var utils = new BoardConnectorUtils();
             var adapter = AdaptersFactoryForServer.GetAdapter(new ODataQuery());
-            Assert.Empty(new BoardConnectorUtils().GetAllFields(adapter, new BoardConnectorTable { Name = "Products" }, V4));
+            Assert.Equal(new[] { "ID", "Name" }, utils.GetAllFields(adapter, new BoardConnectorTable { Name = "Categories" }, V4).Select(f => f.FieldName));
+            Assert.Equal(new[] { "ID", "Name", "Price", "CategoryID" }, utils.GetAllFields(adapter, new BoardConnectorTable { Name = "Products" }, V3).Select(f => f.FieldName));
+            Assert.Empty(utils.GetAllFields(adapter, new BoardConnectorTable { Name = "Orders" }, V4));
         }
 
         [Fact]

@@ -372,8 +372,11 @@ namespace BoardAdapters.Odata
             }
         }
 
-        public ObservableCollection<BoardConnectorField> GetAllFields()
+        public ObservableCollection<BoardConnectorField> GetAllFields(BoardConnectorTable table)
         {
+            var entitySet = Container?.EntitySets.FirstOrDefault(s => s.Name == table.Name);
+            if (entitySet != null)
+                return new ObservableCollection<BoardConnectorField>(entitySet.EntityType.StructuralProperties.Select(p => new BoardConnectorField { FieldName = p.Name }));
             return new ObservableCollection<BoardConnectorField>();
         }
         #endregion
