@@ -62,17 +62,21 @@ def odata_metadata(v4):
                 ns, "".join(out), ODATA["container"], sets)
 
 
+def odata_error(status, message):
+    return Answer(status, json.dumps({"error": {"code": "", "message": message}}))
+
+
 def odata_type_of_set(name):
     for type_name, t in ODATA["types"].items():
         if t["set"] == name:
             return type_name
-    raise Answer(404, json.dumps({"error": {"code": "", "message": "Resource not found for the segment '%s'." % name}}))
+    raise odata_error(404, "Resource not found for the segment '%s'." % name)
 
 
 def odata_related(type_name, entity, nav):
     n = ODATA["types"][type_name]["navigation"].get(nav)
     if n is None:
-        raise Answer(400, json.dumps({"error": {"code": "", "message": "Could not find a property named '%s'." % nav}}))
+        raise odata_error(400, "Could not find a property named '%s'." % nav)
     target = ODATA["data"][ODATA["types"][n["type"]]["set"]]
     related = [dict(e) for e in target if e[n["to"]] == entity[n["from"]]]
     return n["type"], (related if n["many"] else (related[0] if related else None))
@@ -91,18 +95,18 @@ def odata(path, query, v4, base):
         segments = segments[:-1]
     m = re.match(r"^(\w+)(?:\((.+)\))?$", segments[0])
     if not m:
-        raise Answer(400, json.dumps({"error": {"code": "", "message": "Bad segment " + segments[0]}}))
+        raise odata_error(400, "Bad segment " + segments[0])
     type_name = odata_type_of_set(m.group(1))
     result = [dict(e) for e in ODATA["data"][m.group(1)]]
     if m.group(2) is not None:
         key = ODATA["types"][type_name]["key"]
         result = [e for e in result if str(e[key]) == m.group(2).strip("'")]
         if not result:
-            raise Answer(404, json.dumps({"error": {"code": "", "message": "Resource not found."}}))
+            raise odata_error(404, "Resource not found.")
         result = result[0]
     for nav in segments[1:]:
         if isinstance(result, list):
-            raise Answer(400, json.dumps({"error": {"code": "", "message": "A key is needed before " + nav}}))
+            raise odata_error(400, "A key is needed before " + nav)
         type_name, result = odata_related(type_name, result, nav)
     if count:
         return str(len(result) if isinstance(result, list) else 1), "text/plain"
