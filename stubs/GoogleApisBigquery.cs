@@ -53,12 +53,17 @@ namespace Google.Apis.Bigquery.v2
             _body = body;
         }
 
+        /// <summary>
+        /// The page of results to read, as the previous page named it
+        /// </summary>
+        public string PageToken { get; set; }
+
         public TResponse Execute()
         {
             using (var client = new HttpClient())
             {
                 var response = _body == null
-                    ? client.GetAsync(_uri).Result
+                    ? client.GetAsync(PageToken == null ? _uri : _uri + "?pageToken=" + Uri.EscapeDataString(PageToken)).Result
                     : client.PostAsync(_uri, new StringContent(JsonConvert.SerializeObject(_body, Json), Encoding.UTF8, "application/json")).Result;
                 var content = response.Content.ReadAsStringAsync().Result;
                 if (!response.IsSuccessStatusCode)
@@ -100,6 +105,14 @@ namespace Google.Apis.Bigquery.v2
         public BigqueryRequest<QueryResponse> Query(QueryRequest body, string projectId)
         {
             return new BigqueryRequest<QueryResponse>(_baseUri + "projects/" + projectId + "/queries", body);
+        }
+
+        /// <summary>
+        /// A page of the results of a query job, with the same members as the query's answer
+        /// </summary>
+        public BigqueryRequest<QueryResponse> GetQueryResults(string projectId, string jobId)
+        {
+            return new BigqueryRequest<QueryResponse>(_baseUri + "projects/" + projectId + "/queries/" + jobId);
         }
     }
 }
@@ -148,6 +161,17 @@ namespace Google.Apis.Bigquery.v2.Data
         public TableSchema Schema { get; set; }
 
         public IList<TableRow> Rows { get; set; }
+
+        public string PageToken { get; set; }
+
+        public bool? JobComplete { get; set; }
+
+        public JobReference JobReference { get; set; }
+    }
+
+    public class JobReference
+    {
+        public string JobId { get; set; }
     }
 
     public class TableRow

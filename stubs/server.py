@@ -281,17 +281,32 @@ def yql(query):
 
 # ---------------------------------------------------------------- BigQuery v2
 BQ = load("bigquery.json")
+BQ_JOBS = {}
+BQ_PAGE = 2
 
 
 def bq_error(status, message):
     return Answer(status, json.dumps({"error": {"code": status, "message": message, "errors": [{"message": message}]}}))
 
 
-def bigquery(method, path, body):
-    m = re.match(r"^projects/([^/]+)/(?:datasets/([^/]+)/tables(?:/([^/]+))?|queries)$", path)
+def bq_page(job, token):
+    """A page of BQ_PAGE rows of a finished job, from the row its token names; rows and pageToken as the API leaves them out."""
+    project, fields, rows = BQ_JOBS[job]
+    start = int(token or 0)
+    page = {"schema": {"fields": fields}, "totalRows": str(len(rows)), "jobComplete": True,
+            "jobReference": {"projectId": project, "jobId": job}}
+    if rows[start:start + BQ_PAGE]:
+        page["rows"] = rows[start:start + BQ_PAGE]
+    if start + BQ_PAGE < len(rows):
+        page["pageToken"] = str(start + BQ_PAGE)
+    return page
+
+
+def bigquery(method, path, body, query):
+    m = re.match(r"^projects/([^/]+)/(?:datasets/([^/]+)/tables(?:/([^/]+))?|queries(?:/([^/]+))?)$", path)
     if not m:
         raise bq_error(404, "Not found: " + path)
-    project, dataset, table = m.groups()
+    project, dataset, table, job = m.groups()
     if project not in BQ:
         raise bq_error(404, "Not found: Project " + project)
     if dataset is not None:
@@ -300,11 +315,15 @@ def bigquery(method, path, body):
         if table is None:
             tables = [{"kind": "bigquery#table", "id": "%s:%s.%s" % (project, dataset, t),
                        "tableReference": {"projectId": project, "datasetId": dataset, "tableId": t}} for t in BQ[project][dataset]]
-            return {"kind": "bigquery#tableList", "tables": tables, "totalItems": len(tables)}
+            return dict({"kind": "bigquery#tableList", "totalItems": len(tables)}, **({"tables": tables} if tables else {}))
         if table not in BQ[project][dataset]:
             raise bq_error(404, "Not found: Table %s:%s.%s" % (project, dataset, table))
         return {"kind": "bigquery#table", "tableReference": {"projectId": project, "datasetId": dataset, "tableId": table},
                 "schema": {"fields": BQ[project][dataset][table]["schema"]}}
+    if job is not None:
+        if job not in BQ_JOBS:
+            raise bq_error(404, "Not found: Job %s:%s" % (project, job))
+        return dict(bq_page(job, query.get("pageToken", [None])[0]), kind="bigquery#getQueryResultsResponse")
     if method != "POST":
         raise bq_error(405, "jobs.query takes POST")
     db = sqlite3.connect(":memory:")
@@ -320,8 +339,9 @@ def bigquery(method, path, body):
     except sqlite3.Error as e:
         raise bq_error(400, "Invalid query: %s" % e)
     fields = [{"name": d[0], "type": types.get(d[0], "STRING")} for d in cursor.description]
-    rows = [{"f": [{"v": None if v is None else str(v)} for v in row]} for row in cursor.fetchall()]
-    return {"kind": "bigquery#queryResponse", "schema": {"fields": fields}, "rows": rows, "totalRows": str(len(rows)), "jobComplete": True}
+    job = "job_" + uuid.uuid4().hex
+    BQ_JOBS[job] = (project, fields, [{"f": [{"v": None if v is None else str(v)} for v in row]} for row in cursor.fetchall()])
+    return dict(bq_page(job, None), kind="bigquery#queryResponse")
 
 
 # ---------------------------------------------------------------- HTTP
@@ -355,7 +375,7 @@ class Handler(BaseHTTPRequestHandler):
             if path == "/yql":
                 return self.answer(200, *yql(query))
             if path.startswith("/bigquery/v2/"):
-                return self.answer(200, json.dumps(bigquery(method, path[len("/bigquery/v2/"):], body)), "application/json")
+                return self.answer(200, json.dumps(bigquery(method, path[len("/bigquery/v2/"):], body, query)), "application/json")
             raise Answer(404, json.dumps({"error": "not found: " + path}))
         except Answer as a:
             self.answer(a.status, a.body, a.content_type)

@@ -61,9 +61,10 @@ namespace BoardAdapters.GoogleBigQuery
         {
             if (_service == null)
             {
-                Login(connection);
+                if (!Login(connection))
+                    return null;
             }
-            List<TableList.TablesData> tables = _service.Tables.List(connection.ProjectID, connection.DatasetID).Execute().Tables.ToList();
+            List<TableList.TablesData> tables = (_service.Tables.List(connection.ProjectID, connection.DatasetID).Execute().Tables ?? new List<TableList.TablesData>()).ToList();
             List<BoardConnectorTable> bigQueryTables = new List<BoardConnectorTable>();
             foreach (var t in tables)
             {
@@ -82,7 +83,8 @@ namespace BoardAdapters.GoogleBigQuery
         {
             if (_service == null)
             {
-                Login(connection);
+                if (!Login(connection))
+                    return null;
             }
             List<BoardConnectorField> bigQueryFields = new List<BoardConnectorField>();
             var fields = _service.Tables.Get(connection.ProjectID, connection.DatasetID, tableID).Execute().Schema.Fields;
@@ -109,6 +111,17 @@ namespace BoardAdapters.GoogleBigQuery
                 JobsResource jobs = _service.Jobs;
                 var request = new QueryRequest() { Query = query.Statement };
                 var response = jobs.Query(request, _projectId).Execute();
+                // Wait for the job, then read every page of its rows
+                while (response.JobComplete == false || response.PageToken != null)
+                {
+                    var results = jobs.GetQueryResults(_projectId, response.JobReference.JobId);
+                    results.PageToken = response.PageToken;
+                    var page = results.Execute();
+                    response.Schema = page.Schema;
+                    response.Rows = (response.Rows ?? new List<TableRow>()).Concat(page.Rows ?? new List<TableRow>()).ToList();
+                    response.PageToken = page.PageToken;
+                    response.JobComplete = page.JobComplete;
+                }
                 return GenerateDataTable(response);
             }
             catch (Exception e)
@@ -127,7 +140,7 @@ namespace BoardAdapters.GoogleBigQuery
             {
                 result.Columns.Add(t.Name);
             }
-            foreach (var r in response.Rows)
+            foreach (var r in response.Rows ?? new List<TableRow>())
             {
                 List<string> row = new List<string>();
                 foreach (var rr in r.F)

@@ -38,6 +38,7 @@ namespace BoardAdapters.Tests
             Assert.True(adapter.Login(_connection));
             _connection.Password = "wrong";
             Assert.False(adapter.Login(_connection));
+            Assert.Null(new BoardConnectorUtils().GetAllTables(adapter, _connection));
         }
 
         [Fact]
@@ -46,6 +47,15 @@ namespace BoardAdapters.Tests
             var query = Query("SELECT name, city FROM people WHERE city = 'Milan'");
             var table = AdaptersFactoryForServer.GetAdapter(query).ExecuteQuery(query, _connection);
             Assert.Equal(new[] { "Ann|Milan", "Carla|Milan" }, table.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+
+            // Every page of rows, and no rows at all
+            query = Query("SELECT name FROM people");
+            table = AdaptersFactoryForServer.GetAdapter(query).ExecuteQuery(query, _connection);
+            Assert.Equal(new[] { "Ann", "Bob", "Carla", "Dan" }, table.Rows.Cast<DataRow>().Select(r => r[0]));
+            query = Query("SELECT name, city FROM people WHERE city = 'Paris'");
+            table = AdaptersFactoryForServer.GetAdapter(query).ExecuteQuery(query, _connection);
+            Assert.Equal(new[] { "name", "city" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Empty(table.Rows);
         }
 
         [Fact]
@@ -66,6 +76,8 @@ namespace BoardAdapters.Tests
             Assert.Equal(new[] { "name", "city", "age" }, tables[0].Fields.Select(f => f.FieldName));
             var fields = utils.GetAllFields(adapter, tables[1], _connection).Cast<BigQueryField>();
             Assert.Equal(new[] { "id INTEGER", "name STRING", "total FLOAT" }, fields.Select(f => f.Name + " " + f.Type));
+            _connection.DatasetID = "archive";
+            Assert.Empty(utils.GetAllTables(adapter, _connection));
         }
 
         [Fact]
