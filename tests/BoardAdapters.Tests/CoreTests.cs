@@ -70,6 +70,28 @@ namespace BoardAdapters.Tests
         }
 
         [Fact]
+        public void RepositorySkipsAnUnreadableFileAndKeepsItsFilesWhenASaveFails()
+        {
+            var utils = new BoardConnectorUtils();
+            var odata = new ODataConnection { ConnectionName = "Shop", Url = StandInFixture.Url + "odata/" };
+            utils.SetQueries(new List<BoardConnectorQuery> { new ODataQuery { Name = "Products", Statement = "Products", Connection = odata } });
+            utils.SetConnections(new List<BoardConnectorConnection> { odata });
+            File.WriteAllText(ServerFolders.DatasetPath + "Broken.qry", "not a query");
+            File.WriteAllText(ServerFolders.DatasetPath + "Broken.conn", "not a connection");
+            Assert.Equal("Products", Assert.Single(utils.GetQueries()).Name);
+            Assert.Equal("Shop", Assert.Single(utils.GetConnections()).ConnectionName);
+
+            // A name that can't be a file name
+            Assert.Throws<AdapterSerializationException>(() => utils.SetQueries(new List<BoardConnectorQuery> { new ODataQuery { Name = "Sales/Margin", Statement = "Sales", Connection = odata } }));
+            Assert.Throws<AdapterSerializationException>(() => utils.SetConnections(new List<BoardConnectorConnection> { new ODataConnection { ConnectionName = "Shop/Old" } }));
+            Assert.Equal("Products", Assert.Single(utils.GetQueries()).Name);
+            Assert.Equal("Shop", Assert.Single(utils.GetConnections()).ConnectionName);
+            Assert.Empty(Directory.GetFiles(ServerFolders.DatasetPath, "*.bak"));
+            File.Delete(ServerFolders.DatasetPath + "Broken.qry");
+            File.Delete(ServerFolders.DatasetPath + "Broken.conn");
+        }
+
+        [Fact]
         public void TextReaderReadsAddressesAndEncodedFiles()
         {
             var web = Path.Combine(_fixture.BoardPath, "web.txt");

@@ -101,7 +101,7 @@ namespace BoardAdapters.Utils
 					catch (System.Exception e)
 					{
 						BoardUtilities.BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath, "[" + DateTime.Now + "] Error loading queries [" + e.Message + "]", false);
-						return (new List<BoardConnectorQuery>());
+						continue;
 					}
 				}
 				return queries;
@@ -136,6 +136,13 @@ namespace BoardAdapters.Utils
 					}
 					catch (System.Exception)
 					{
+						// Put the saved files back from their backups
+						foreach (FileInfo file in info.GetFiles("*" + QueryExt + BakExt))
+						{
+							file.CopyTo(file.FullName.Remove(file.FullName.Length - BakExt.Length), true);
+							file.Delete();
+						}
+						throw;
 					}
 				}
 				foreach (FileInfo file in info.GetFiles("*" + BakExt))
@@ -168,7 +175,7 @@ namespace BoardAdapters.Utils
 					catch (System.Exception e)
 					{
 						BoardUtilities.BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath, "[" + DateTime.Now + "] Error loading connections [" + e.Message + "]", false);
-						return (new List<BoardConnectorConnection>());
+						continue;
 					}
 				}
 				return connections;
@@ -203,6 +210,13 @@ namespace BoardAdapters.Utils
 					}
 					catch (System.Exception)
 					{
+						// Put the saved files back from their backups
+						foreach (FileInfo file in info.GetFiles("*" + ConnExt + BakExt))
+						{
+							file.CopyTo(file.FullName.Remove(file.FullName.Length - BakExt.Length), true);
+							file.Delete();
+						}
+						throw;
 					}
 				}
 				foreach (FileInfo file in info.GetFiles("*" + BakExt))
