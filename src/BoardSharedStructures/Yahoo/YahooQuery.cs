@@ -32,7 +32,7 @@ namespace BoardSharedStructures.Yahoo
         /// <returns>select * from table where key in ("A","B")</returns>
         public static string GetCompleteStatement(YahooQueryType queryType, string statement)
         {
-            var keys = statement.Split(',').Select(k => k.Trim()).Where(k => k.Length > 0).Select(k => "\"" + k + "\"");
+            var keys = statement.Split(',').Select(k => k.Trim()).Where(k => k.Length > 0).Select(k => "\"" + k.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
             return "select * from " + Tables[queryType].Key + " where " + Tables[queryType].Value + " in (" + string.Join(",", keys) + ")";
         }
     }
