@@ -2,6 +2,7 @@
 // BoardAdapters calls, written from those callers. Entries are read from the service's JSON.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -23,6 +24,14 @@ namespace Simple.OData.Client
     }
 
     /// <summary>
+    /// Annotations of a feed
+    /// </summary>
+    public class ODataFeedAnnotations
+    {
+        public long? Count { get; set; }
+    }
+
+    /// <summary>
     /// Client of an OData service: reads entries and metadata over HTTP
     /// </summary>
     public class ODataClient
@@ -35,21 +44,33 @@ namespace Simple.OData.Client
         }
 
         /// <summary>
-        /// The entries that the command (a path relative to UrlBase) returns, without annotations
+        /// The entries that the command (a path relative to UrlBase) returns
         /// </summary>
         public Task<IEnumerable<IDictionary<string, object>>> FindEntriesAsync(string command)
         {
-            return FindEntriesAsync(command, false);
+            return FindEntriesAsync(command, null);
         }
 
         /// <summary>
-        /// The entries that the command returns: the value array, or the one entity
+        /// The entries that the command returns: the value array, or the one entity; the feed's count
+        /// (@odata.count, odata.count) goes into the annotations
         /// </summary>
-        public async Task<IEnumerable<IDictionary<string, object>>> FindEntriesAsync(string command, bool includeAnnotations)
+        public async Task<IEnumerable<IDictionary<string, object>>> FindEntriesAsync(string command, ODataFeedAnnotations annotations)
         {
             var json = JToken.Parse(await GetStringAsync(command, "application/json"));
+            var count = json["@odata.count"] ?? json["odata.count"];
+            if (annotations != null && count != null)
+                annotations.Count = (long)count;
             var entries = json["value"] is JArray ? json["value"].Children().ToList() : new List<JToken> { json };
-            return entries.Select(e => (IDictionary<string, object>)ToObject(e, includeAnnotations)).ToList();
+            return entries.Select(e => (IDictionary<string, object>)ToObject(e)).ToList();
+        }
+
+        /// <summary>
+        /// The single value that the command returns as plain text, such as a /$count
+        /// </summary>
+        public async Task<T> FindScalarAsync<T>(string command)
+        {
+            return (T)Convert.ChangeType((await GetStringAsync(command, "text/plain")).Trim(), typeof(T), CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -73,17 +94,17 @@ namespace Simple.OData.Client
             }
         }
 
-        private static object ToObject(JToken token, bool includeAnnotations)
+        private static object ToObject(JToken token)
         {
             if (token is JObject)
             {
                 return ((JObject)token).Properties()
-                    .Where(p => includeAnnotations || !(p.Name.Contains("@") || p.Name.StartsWith("odata.") ))
-                    .ToDictionary(p => p.Name, p => ToObject(p.Value, includeAnnotations));
+                    .Where(p => !(p.Name.Contains("@") || p.Name.StartsWith("odata.") ))
+                    .ToDictionary(p => p.Name, p => ToObject(p.Value));
             }
             if (token is JArray)
             {
-                var items = token.Children().Select(t => ToObject(t, includeAnnotations)).ToList();
+                var items = token.Children().Select(t => ToObject(t)).ToList();
                 if (items.Count > 0 && items.All(i => i is IDictionary<string, object>))
                     return items.Cast<IDictionary<string, object>>().ToList();
                 return items;

@@ -166,11 +166,25 @@ def sf_fault(code, message):
     return Answer(500, sf_envelope(body), "text/xml; charset=utf-8")
 
 
+def sf_children(obj, record, relation, fields):
+    """A child relationship subquery: the related records as a nested QueryResult, nil when there are none."""
+    rel = SF["objects"][obj]["children"][relation]
+    children = [r for r in SF["objects"][rel["object"]]["records"] if r[rel["field"]] == record["Id"]]
+    if not children:
+        return '<sf:%s xsi:nil="true"/>' % relation
+    records = "".join('<records xsi:type="sf:sObject">%s</records>' % sf_record(rel["object"], r, fields) for r in children)
+    return ('<sf:%s xsi:type="QueryResult"><done>true</done><queryLocator xsi:nil="true"/>%s<size>%d</size></sf:%s>'
+            % (relation, records, len(children), relation))
+
+
 def sf_record(obj, record, fields):
-    """One record as the partner API writes it: sf:type, sf:Id, then the fields, a relationship as a nested sObject."""
+    """One record as the partner API writes it: sf:type, sf:Id, then the fields, a relationship as a nested sObject,
+    a subquery (relation, fields) as a nested QueryResult."""
     out, nested = ["<sf:type>%s</sf:type><sf:Id>%s</sf:Id>" % (obj, record["Id"])], {}
     for field in fields:
-        if "." in field:
+        if isinstance(field, tuple):
+            out.append(sf_children(obj, record, *field))
+        elif "." in field:
             relation, inner = field.split(".", 1)
             if relation not in nested:
                 nested[relation] = (len(out), [])
@@ -186,6 +200,9 @@ def sf_record(obj, record, fields):
 
 
 def sf_query(soql):
+    subqueries = []
+    soql = re.sub(r"\(\s*SELECT\s+([^()]+?)\s+FROM\s+(\w+)\s*\)", lambda s: "(%d)" % (subqueries.append(s.groups()) or len(subqueries) - 1),
+                  soql, flags=re.I)
     m = re.match(r"^\s*SELECT\s+(.+?)\s+FROM\s+(\w+)(?:\s+WHERE\s+(\w+)\s*=\s*'([^']*)')?(?:\s+LIMIT\s+(\d+))?\s*$", soql, re.I | re.S)
     if not m:
         raise sf_fault("MALFORMED_QUERY", "unexpected token in " + soql)
@@ -193,8 +210,15 @@ def sf_query(soql):
     obj = next((o for o in SF["objects"] if o.lower() == m.group(2).lower()), None)
     if obj is None:
         raise sf_fault("INVALID_TYPE", "sObject type '%s' is not supported." % m.group(2))
-    relations = SF["objects"][obj].get("relations", {})
-    for field in fields:
+    relations, children = SF["objects"][obj].get("relations", {}), SF["objects"][obj].get("children", {})
+    for i, field in enumerate(fields):
+        sub = re.match(r"^\((\d+)\)$", field)
+        if sub:
+            inner, relation = subqueries[int(sub.group(1))]
+            fields[i] = (relation, [f.strip() for f in inner.split(",")])
+            if relation not in children or any(f not in SF["objects"][children[relation]["object"]]["fields"] for f in fields[i][1]):
+                raise sf_fault("INVALID_FIELD", "Didn't understand relationship '%s' in FROM part of query call." % relation)
+            continue
         relation, _, inner = field.rpartition(".")
         owner = relations[relation]["object"] if relation in relations else (obj if not relation else None)
         if owner is None or inner not in SF["objects"][owner]["fields"]:

@@ -108,6 +108,8 @@ namespace BoardAdapters
                 throw new Exception(Localize.Me("Extension adapter [") + adapter.GetType().Name + "] side not found");
 
             MethodInfo extMethod = type.GetMethod(methodName);
+            if (extMethod == null)
+                throw new Exception(Localize.Me("Extension method [") + methodName + "] of adapter [" + adapter.GetType().Name + "] not found");
             object[] @params = parameters;
 
             var result = extMethod.Invoke(adapter, @params);

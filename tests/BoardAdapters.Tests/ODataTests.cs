@@ -1,5 +1,7 @@
 using System.Data;
 using System.Linq;
+using System.Threading;
+using BoardAdapters.Odata;
 using BoardAdapters.Utils;
 using BoardSharedStructures;
 using BoardSharedStructures.Odata;
@@ -97,6 +99,21 @@ namespace BoardAdapters.Tests
         {
             var adapter = AdaptersFactoryForServer.GetAdapter(new ODataQuery());
             Assert.Equal("3", new BoardConnectorUtils().ExecuteCount(adapter, "Categories(2)/Products", V4));
+
+            // Once the metadata is loaded, the count is the source's own: /$count (v4), $inlinecount (v3)
+            foreach (var connection in new[] { V4, V3 })
+            {
+                var service = new ODataService();
+                using (var wait = new EventWaitHandle(false, EventResetMode.ManualReset))
+                {
+                    service.GetAllTables(connection, wait);
+                    wait.WaitOne();
+                    wait.Reset();
+                    service.ExecuteCount(connection, "Products", wait);
+                    wait.WaitOne();
+                }
+                Assert.Equal("5", service.CountValue);
+            }
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.Data;
 using System.IO;
 using System.Linq;
+using BoardAdapters.REST;
 using BoardAdapters.Utils;
 using BoardSharedStructures;
 using BoardSharedStructures.REST;
@@ -45,6 +46,7 @@ namespace BoardAdapters.Tests
             var table = Run("order.json", new RESTConnection());
             Assert.Equal(new[] { "number", "customer", "sku", "quantity" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(new[] { "||BRD|2", "||MLK|6", "A-100|Acme||", "|||" }, Rows(table));
+            Assert.Equal(new[] { "MI-1||Milan", "||" }, Rows(Run("store.json", new RESTConnection())));
         }
 
         [Fact]
@@ -64,9 +66,21 @@ namespace BoardAdapters.Tests
             Assert.Equal(Rows(basic), Rows(Run("private/budget.json", byQuery)));
 
             var refused = Run("private/budget.json", new RESTConnection { AuthType = AUTHTYPE.Simple, Username = "board", Password = "wrong" });
-            Assert.Empty(refused.Rows);
+            Assert.Null(refused);
             using (var log = new StreamReader(new FileStream(BoardConnectorAdapterExtension.LogPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 Assert.Contains("Error executing query", log.ReadToEnd());
+        }
+
+        [Fact]
+        public void AnErrorDocumentOrAFailedRequestGivesNoTable()
+        {
+            Assert.Null(Run("quota.xml", new RESTConnection()));
+
+            var service = new RESTService();
+            var connection = new RESTConnection { Url = StandInFixture.Url + "rest/" };
+            service.ExecuteQuery(connection, "products.json", null);
+            service.ExecuteQuery(connection, "missing.json", null);
+            Assert.Null(service.TableResult);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Data;
 using System.Linq;
+using BoardAdapters.Salesforce;
 using BoardAdapters.Utils;
 using BoardSharedStructures.Salesforce;
 using Xunit;
@@ -28,6 +29,10 @@ namespace BoardAdapters.Tests
             Assert.Equal(new[] { "FirstName", "LastName", "Account_Name" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(new[] { "Ada|Byron|Acme", "Alan|Turing|Acme", "Grace|Hopper|Globex", "Edsger|Dijkstra|Globex", "Barbara|Liskov|Acme" },
                 table.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+
+            var accounts = new SalesforceQuery { Name = "Accounts", Statement = "SELECT Name, (SELECT LastName FROM Contacts), Industry FROM Account", Connection = Connection };
+            Assert.Equal(new[] { "Acme", "Acme", "Acme", "Globex", "Globex" },
+                AdaptersFactoryForServer.GetAdapter(accounts).ExecuteQuery(accounts, Connection).Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
         }
 
         [Fact]
@@ -44,6 +49,10 @@ namespace BoardAdapters.Tests
             var tables = utils.GetAllTables(adapter, Connection);
             Assert.Equal(new[] { "Account", "Contact" }, tables.Select(t => t.Name));
             Assert.Equal(new[] { "Id", "Name", "Industry" }, utils.GetAllFields(adapter, tables[0], Connection).Select(f => f.FieldName));
+
+            var service = new SalesforceService();
+            Assert.False(service.Login(new SalesforceConnection { Username = Connection.Username, Password = "wrong", SecurityToken = Connection.SecurityToken }));
+            Assert.Equal(new[] { "Account", "Contact" }, service.GetAllTables(Connection).Select(t => t.Name));
         }
 
         [Fact]

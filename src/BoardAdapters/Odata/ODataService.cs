@@ -121,11 +121,22 @@ namespace BoardAdapters.Odata
             { 
                 if (Login(connection))
                 {
-                    var entries = await Client.FindEntriesAsync(query + CountUri, true);
-                    CountValue = entries.Count().ToString();
+                    if (CountUri == "/$count")
+                    {
+                        CountValue = (await Client.FindScalarAsync<long>(query + CountUri)).ToString();
+                    }
+                    else
+                    {
+                        var annotations = new ODataFeedAnnotations();
+                        var entries = await Client.FindEntriesAsync(query + CountUri, annotations);
+                        CountValue = (annotations.Count ?? entries.Count()).ToString();
+                    }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                BoardUtilities.BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath, "[" + DateTime.Now + "] Error executing count [" + ex.Message + "]", false);
+            }
             finally
             {
                 if (null != waitH)

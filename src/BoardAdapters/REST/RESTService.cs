@@ -116,12 +116,14 @@ namespace BoardAdapters.REST
                 }
                 else
                 {
+                    TableResult = null;
                     BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath,
                         "[" + DateTime.Now + "] Error executing query [" + response.ErrorMessage + "]",false);
                 }
             }
             catch (Exception ex)
             {
+                TableResult = null;
                 BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath,
                     "[" + DateTime.Now + "] Error executing query [" + ex.Message + "]",false);
             }
@@ -174,7 +176,7 @@ namespace BoardAdapters.REST
                 }
 
 
-                KeyValuePair<string, string> item = new KeyValuePair<string, string>(key, value.ToString());
+                KeyValuePair<string, string> item = new KeyValuePair<string, string>(key, Convert.ToString(value));
                 values.Add(item);
             }
 
@@ -204,6 +206,7 @@ namespace BoardAdapters.REST
             {
                 BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath,
                     "["+DateTime.Now +"] "+ ds.Tables[0].Rows[0][0],false);
+                return null;
             }
                 
 

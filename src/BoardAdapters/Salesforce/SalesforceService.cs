@@ -65,6 +65,7 @@ namespace BoardAdapters.Salesforce
             try
             {
                 _binding.logout();
+                _binding.SessionHeaderValue = null;
             }
             catch (SoapException ex)
             {
@@ -156,7 +157,8 @@ namespace BoardAdapters.Salesforce
                             {
                                 column = table.Columns.Add(columnNamePrefix + xmlNode.LocalName);
                             }
-                            row[index] = xmlNode.InnerText;
+                            if (row != null)
+                                row[index] = xmlNode.InnerText;
                             values.Add(xmlNode.InnerText);
                             index++;
                         }
@@ -191,7 +193,8 @@ namespace BoardAdapters.Salesforce
                                     {
                                         column = table.Columns.Add(prefix + node.LocalName);
                                     }
-                                    row[index] = node.InnerText;
+                                    if (row != null)
+                                        row[index] = node.InnerText;
                                     values.Add(node.InnerText);
                                     index++;
                                 }
@@ -339,11 +342,11 @@ namespace BoardAdapters.Salesforce
             {
                 #region populate all query results
 
-                List<sObject> allRecords = qres.records.ToList();
+                List<sObject> allRecords = (qres.records ?? new sObject[0]).ToList();
                 while (!qres.done)
                 {
                     qres = _binding.queryMore(qres.queryLocator);
-                    allRecords.AddRange(qres.records);
+                    allRecords.AddRange(qres.records ?? new sObject[0]);
                 }
 
 
@@ -378,6 +381,7 @@ namespace BoardAdapters.Salesforce
             }
             catch (Exception)
             {
+                throw;
             }
             return GenerateDataTable(xDoc.InnerXml);
         }
@@ -407,7 +411,7 @@ namespace BoardAdapters.Salesforce
             var result = new List<BoardConnectorTable>();
             try
             {
-                if (_binding == null)
+                if (_binding?.SessionHeaderValue == null)
                 {
                     if (!Login(connection))
                         return null;
@@ -439,7 +443,7 @@ namespace BoardAdapters.Salesforce
         {
             var result = new List<BoardConnectorField>();
 
-            if (_binding == null)
+            if (_binding?.SessionHeaderValue == null)
             {
                 if (!Login(connection))
                     return null;

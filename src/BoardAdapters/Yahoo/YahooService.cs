@@ -63,12 +63,14 @@ namespace BoardAdapters.Yahoo
                 }
                 else
                 {
+                    TableResult = null;
                     BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath,
                         "[" + DateTime.Now + "] Error executing query [" + response.StatusCode + " " + response.ErrorMessage + "]", false);
                 }
             }
             catch (Exception ex)
             {
+                TableResult = null;
                 BoardAsyncLogger.Log(BoardConnectorAdapterExtension.LogPath,
                     "[" + DateTime.Now + "] Error executing query [" + ex.Message + "]", false);
             }
