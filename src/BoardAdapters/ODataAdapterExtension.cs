@@ -113,7 +113,7 @@ namespace BoardAdapters
             var waitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
             var oDataService = new ODataService();
 
-            var allTalbles = new List<BoardConnectorTable>();
+            var allTables = new List<BoardConnectorTable>();
             oDataService.GetAllTables(connection, waitHandle);
             waitHandle.WaitOne();
 
@@ -121,9 +121,9 @@ namespace BoardAdapters
             if (model != null)
             {
                 model.EntitySets.ToList()
-                     .ForEach(t => allTalbles.Add(t));
+                     .ForEach(t => allTables.Add(t));
             }
-            return allTalbles;
+            return allTables;
         }
 
         /// <summary>

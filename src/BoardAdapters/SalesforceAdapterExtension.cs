@@ -60,20 +60,20 @@ namespace BoardAdapters
         /// <summary>
         /// Dummy method that grabs BoardConnectorFields from a Query Statement
         /// </summary>
-        /// <param name="str">Query Statement to review</param>
+        /// <param name="statement">Query Statement to review</param>
         /// <returns>List of BoardConnectorFields</returns>
-        public static List<BoardConnectorField> GetFieldsFromStatement(string str)
+        public static List<BoardConnectorField> GetFieldsFromStatement(string statement)
         {
             // Prepare the query to find important formatting data, bypassing case-sensitivity
-            var strTrimed = str.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
+            var upperStatement = statement.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
 
             // Parse query looking for Fields needed for the formula, aliases included
-            var startingPoint = strTrimed.IndexOf("SELECT ", StringComparison.Ordinal) + 7;
-            var endPoint = strTrimed.IndexOf("FROM ", StringComparison.Ordinal);
+            var startingPoint = upperStatement.IndexOf("SELECT ", StringComparison.Ordinal) + 7;
+            var endPoint = upperStatement.IndexOf("FROM ", StringComparison.Ordinal);
 
             try
             {
-                var queryFields = str.Substring(startingPoint, endPoint - startingPoint - 1).Split(',');
+                var queryFields = statement.Substring(startingPoint, endPoint - startingPoint - 1).Split(',');
                 for (int i = 0; i < queryFields.Length; i++)
                 {
                     queryFields[i] = queryFields[i].Trim();

@@ -66,14 +66,14 @@ namespace BoardAdapters.GoogleBigQuery
             }
             List<TableList.TablesData> tables = (_service.Tables.List(connection.ProjectID, connection.DatasetID).Execute().Tables ?? new List<TableList.TablesData>()).ToList();
             List<BoardConnectorTable> bigQueryTables = new List<BoardConnectorTable>();
-            foreach (var t in tables)
+            foreach (var table in tables)
             {
-                BigQueryTable biqQueryTable = new BigQueryTable
+                BigQueryTable bigQueryTable = new BigQueryTable
                 {
-                    Name = t.TableReference.TableId
+                    Name = table.TableReference.TableId
                 };
-                biqQueryTable.Fields = GetFields(connection, t.TableReference.TableId);
-                bigQueryTables.Add(biqQueryTable);
+                bigQueryTable.Fields = GetFields(connection, table.TableReference.TableId);
+                bigQueryTables.Add(bigQueryTable);
             }
 
             return bigQueryTables;
@@ -88,14 +88,14 @@ namespace BoardAdapters.GoogleBigQuery
             }
             List<BoardConnectorField> bigQueryFields = new List<BoardConnectorField>();
             var fields = _service.Tables.Get(connection.ProjectID, connection.DatasetID, tableID).Execute().Schema.Fields;
-            foreach (var t in fields)
+            foreach (var field in fields)
             {
-                BigQueryField biqQueryField = new BigQueryField
+                BigQueryField bigQueryField = new BigQueryField
                 {
-                    Name = t.Name,
-                    Type=t.Type
+                    Name = field.Name,
+                    Type=field.Type
                 };
-                bigQueryFields.Add(biqQueryField);
+                bigQueryFields.Add(bigQueryField);
             }
             return bigQueryFields;
         }
@@ -136,18 +136,18 @@ namespace BoardAdapters.GoogleBigQuery
         {
             DataTable result = new DataTable();
             result.TableName = "RESULT";
-            foreach (var t in response.Schema.Fields)
+            foreach (var field in response.Schema.Fields)
             {
-                result.Columns.Add(t.Name);
+                result.Columns.Add(field.Name);
             }
-            foreach (var r in response.Rows ?? new List<TableRow>())
+            foreach (var tableRow in response.Rows ?? new List<TableRow>())
             {
                 List<string> row = new List<string>();
-                foreach (var rr in r.F)
+                foreach (var cell in tableRow.F)
                 {
-                    if (rr.V != null)
+                    if (cell.V != null)
                     {
-                        row.Add(rr.V.ToString());
+                        row.Add(cell.V.ToString());
                     }
                     else
                     {

@@ -196,7 +196,7 @@ namespace BoardAdapters.Odata
 
             // Add rows  
             //for each result
-            foreach (var entrie in entries)
+            foreach (var entry in entries)
             {
                 hasChannels = false;
                 cells.Clear();
@@ -210,9 +210,9 @@ namespace BoardAdapters.Odata
 
                         string columnText = column.ToString();
 
-                        if (entrie.Keys.Contains(columnText))
+                        if (entry.Keys.Contains(columnText))
                         {
-                            cellObject = (entrie as IDictionary<string, object>)[columnText];
+                            cellObject = (entry as IDictionary<string, object>)[columnText];
                         }
                         else if (column.ExtendedProperties.Count > 0)
                         {
@@ -220,14 +220,14 @@ namespace BoardAdapters.Odata
                             if (arrayOriginal.Length > 1)
                             {
                                 // 2 columns avaiable
-                                cellObject = ODataUtils.GetRowValues(arrayOriginal, column.ExtendedProperties["NewColumn"].ToString(), entrie, 0);
+                                cellObject = ODataUtils.GetRowValues(arrayOriginal, column.ExtendedProperties["NewColumn"].ToString(), entry, 0);
                             }
                             else
                             {
                                 string originalName = column.ExtendedProperties["OriginalName"].ToString().Trim();
-                                if (entrie.Keys.Contains(originalName) && null != entrie[originalName])
+                                if (entry.Keys.Contains(originalName) && null != entry[originalName])
                                 {
-                                    var value = entrie[originalName];
+                                    var value = entry[originalName];
 
                                     // Can be a list of values
                                     if (value is List<IDictionary<string, object>>)
@@ -244,8 +244,8 @@ namespace BoardAdapters.Odata
                                             {
                                                 try
                                                 {
-                                                    string column2 = column.ExtendedProperties["NewColumn"].ToString().Trim();
-                                                    stringValues.Add(item[column2]);
+                                                    string columnName = column.ExtendedProperties["NewColumn"].ToString().Trim();
+                                                    stringValues.Add(item[columnName]);
                                                 }
                                                 catch (Exception) { }
                                             }

@@ -87,17 +87,17 @@ namespace BoardAdapters.REST
                         string json = response.Content;
                         try
                         {
-                            JArray temp = (JArray)JsonConvert.DeserializeObject(json);
+                            JArray jsonArray = (JArray)JsonConvert.DeserializeObject(json);
                             TableResult = new DataTable();
                             TableResult = (DataTable)JsonConvert.DeserializeObject(json, (typeof(DataTable)));
                         }
                         catch
                         {
                             JavaScriptSerializer serializer = new JavaScriptSerializer();
-                            var j = serializer.Deserialize<Dictionary<string, object>>(json);
+                            var jsonObject = serializer.Deserialize<Dictionary<string, object>>(json);
 
                             TableResult = new DataTable();
-                            PopulateTableResult(j, TableResult);
+                            PopulateTableResult(jsonObject, TableResult);
                         }
                         #endregion
                     }

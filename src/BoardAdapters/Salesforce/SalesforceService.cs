@@ -80,15 +80,15 @@ namespace BoardAdapters.Salesforce
 
         public static void LoadDataTable(BoardAdapters.sforce.QueryResult qr, DataTable dt)
         {
-            BoardAdapters.sforce.sObject[] groups = qr.records;
-            for (int i = 0; i < groups.Length; i++)
+            BoardAdapters.sforce.sObject[] records = qr.records;
+            for (int i = 0; i < records.Length; i++)
             {
                 DataRow newRow = dt.NewRow();
                 
 
-                if (groups[i].Id != null)
-                    newRow["Id"] = groups[i].Id;
-                var any = groups[i].Any;
+                if (records[i].Id != null)
+                    newRow["Id"] = records[i].Id;
+                var any = records[i].Any;
                 for (int j = 0; j < any.Length; j++)
                 {
                     if (!any[j].LocalName.Equals("type"))
@@ -164,7 +164,7 @@ namespace BoardAdapters.Salesforce
                         }
                         else
                         {
-                            ArrayList temp = new ArrayList();
+                            ArrayList joinedRow = new ArrayList();
                             var endNodes = ((XmlElement)xmlNode).GetElementsByTagName("records");
                             if (endNodes.Count > 0)
                             {
@@ -172,10 +172,10 @@ namespace BoardAdapters.Salesforce
 
                                 foreach (XmlNode node in endNodes)
                                 {
-                                    temp.Clear();
-                                    temp.AddRange(values);
-                                    temp.AddRange(GetJoinedRows(node, ref table, xmlNode.LocalName + "_"));
-                                    table.Rows.Add(temp.ToArray());
+                                    joinedRow.Clear();
+                                    joinedRow.AddRange(values);
+                                    joinedRow.AddRange(GetJoinedRows(node, ref table, xmlNode.LocalName + "_"));
+                                    table.Rows.Add(joinedRow.ToArray());
                                 }
 
                                 row = null; 
@@ -185,7 +185,7 @@ namespace BoardAdapters.Salesforce
                             {
                                 #region single line
 
-                                temp.AddRange(values);
+                                joinedRow.AddRange(values);
                                 var prefix = xmlNode.LocalName + "_";
                                 foreach (XmlNode node in xmlNode.ChildNodes)
                                 {
@@ -237,7 +237,7 @@ namespace BoardAdapters.Salesforce
                         }
                         else
                         {
-                            ArrayList temp = new ArrayList();
+                            ArrayList joinedRow = new ArrayList();
                             var endNodes = ((XmlElement)xmlNode).GetElementsByTagName("records");
                             if (endNodes.Count > 0)
                             {
@@ -245,10 +245,10 @@ namespace BoardAdapters.Salesforce
 
                                 foreach (XmlNode node in endNodes)
                                 {
-                                    temp.Clear();
-                                    temp.AddRange(values);
-                                    temp.AddRange(GetJoinedRows(node, ref table, xmlNode.LocalName + "_"));
-                                    table.Rows.Add(temp.ToArray());
+                                    joinedRow.Clear();
+                                    joinedRow.AddRange(values);
+                                    joinedRow.AddRange(GetJoinedRows(node, ref table, xmlNode.LocalName + "_"));
+                                    table.Rows.Add(joinedRow.ToArray());
                                 }
 
 
@@ -258,7 +258,7 @@ namespace BoardAdapters.Salesforce
                             {
                                 #region single line
 
-                                temp.AddRange(values);
+                                joinedRow.AddRange(values);
                                 var prefix = xmlNode.LocalName + "_";
                                 foreach (XmlNode node in xmlNode.ChildNodes)
                                 {

@@ -45,12 +45,12 @@ namespace BoardAdapters.Utils
 
 		//------------------------------------------------------------------------------------
 		private BoardWebRequest() { }
-		public static BoardWebRequest Create(string address, string DbName, BoardConnectorStreamReaderCallback cllbck)
+		public static BoardWebRequest Create(string address, string DbName, BoardConnectorStreamReaderCallback callback)
 		{
 			if (address.StartsWith(BoardConnectorUtils.BOARDCONNECTORURL))
 			{
 				int prot = Int32.Parse(address.Remove(0, BoardConnectorUtils.BOARDCONNECTORURL.Length));
-				return new BoardWebRequest { _prot = prot, _dbName = DbName, _callback = cllbck };
+				return new BoardWebRequest { _prot = prot, _dbName = DbName, _callback = callback };
 			}
 			else
 			{
@@ -136,12 +136,12 @@ namespace BoardAdapters.Utils
 			}
 			
 			System.Data.DataRow row = _result.Rows[currentRow];
-			int j = _result.Columns.Count;
+			int columnCount = _result.Columns.Count;
 			
-			for (int i = 0; i < j; i++) 
+			for (int i = 0; i < columnCount; i++) 
 			{
 				sb.Append(row[i]);
-				if (i != j-1) 
+				if (i != columnCount-1) 
 					sb.Append(_delimiter);
 			}
 			if ((_result.Rows.Count - 1) == currentRow)

@@ -36,45 +36,45 @@ namespace BoardAdapters.Utils
 		//--------------------------------
 		public BoardConnectorRepositoryMetadata GetRepositoryMetadataList()
 		{
-			BoardConnectorRepositoryMetadata bcrm;
+			BoardConnectorRepositoryMetadata repositoryMetadata;
 
 			try
 			{
-				bcrm = new BoardConnectorRepositoryMetadata() { RepositoryMetadataList = GetQueries() };
+				repositoryMetadata = new BoardConnectorRepositoryMetadata() { RepositoryMetadataList = GetQueries() };
 			}
 			catch (Exception ex)
 			{
 				throw new AdapterGenericException(Localize.Me("Unable to retrieve Queries from the Adapter"));
 			}
-			return bcrm;
+			return repositoryMetadata;
 		}
 
 		//-------------------------------------------------------------
 		public BoardConnectorQueryMetaData GetQueryMetadata(string queryName)
 		{
-			BoardConnectorQueryMetaData extrmd;
+			BoardConnectorQueryMetaData queryMetadata;
 			try
 			{
 				BoardConnectorQuery query = GetQuery(queryName);
 				BoardConnectorAdapter adapter = GetAdapter(query);
-				extrmd = new BoardConnectorQueryMetaData
+				queryMetadata = new BoardConnectorQueryMetaData
 				{
 					ExtractionMetadataList = new List<BoardConnectorField>()
 				};
 
-				List<BoardConnectorField> extrList = adapter.QueryFields(query, query.Connection);
-				foreach (var item in extrList)
+				List<BoardConnectorField> fields = adapter.QueryFields(query, query.Connection);
+				foreach (var item in fields)
 				{
-					extrmd.ExtractionMetadataList.Add(item);
+					queryMetadata.ExtractionMetadataList.Add(item);
 				}
 			
 			}
 			catch (Exception ex)
 			{
-				extrmd = null;
+				queryMetadata = null;
 			}
 
-			return extrmd;
+			return queryMetadata;
 		}
 
 		//------------------------------------------------------
