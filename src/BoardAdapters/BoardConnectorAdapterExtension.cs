@@ -110,10 +110,7 @@ namespace BoardAdapters
             MethodInfo extMethod = type.GetMethod(methodName);
             if (extMethod == null)
                 throw new Exception(Localize.Me("Extension method [") + methodName + "] of adapter [" + adapter.GetType().Name + "] not found");
-            object[] @params = parameters;
-
-            var result = extMethod.Invoke(adapter, @params);
-            return (T)result;
+            return (T)extMethod.Invoke(adapter, parameters);
         }
     }
 }

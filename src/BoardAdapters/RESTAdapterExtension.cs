@@ -58,7 +58,6 @@ namespace BoardAdapters
             var fields = new List<BoardConnectorField>();
             try
             {
-                var fieldsnames = query.Statement.IndexOf("&");
                 var resultDataTable = ExecuteQuery(adapter, query, connection);
 
                 //Get all columns

@@ -53,8 +53,7 @@ namespace BoardAdapters
         /// <returns>A List of BoardConnectorFields with the Fields found to be a part of the results, with detailed column information</returns>
         public static List<BoardConnectorField> QueryFields(this SalesforceAdapter adapter, BoardConnectorQuery query, BoardConnectorConnection connection)
         {
-            var statement = query.Statement;
-            return GetFieldsFromStatement(statement);
+            return GetFieldsFromStatement(query.Statement);
         }
 
         /// <summary>

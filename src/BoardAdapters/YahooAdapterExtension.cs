@@ -61,7 +61,6 @@ namespace BoardAdapters
             var fields = new List<BoardConnectorField>();
             try
             {
-                query.Statement = query.Statement;
                 var resultDataTable = ExecuteQuery(adapter, query, connection);
 
                 //Get all columns

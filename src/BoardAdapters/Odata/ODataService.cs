@@ -189,7 +189,6 @@ namespace BoardAdapters.Odata
             bool hasChannels = false;
             int iChannel = 0;
             object cellObject = "";
-            dt = new DataTable();
             dt.TableName = ODataUtils.GetTableName(query);
 
             ODataUtils.CreateColumns(entries, ref dt, ref listColumns);
@@ -212,11 +211,11 @@ namespace BoardAdapters.Odata
 
                         if (entry.Keys.Contains(columnText))
                         {
-                            cellObject = (entry as IDictionary<string, object>)[columnText];
+                            cellObject = entry[columnText];
                         }
                         else if (column.ExtendedProperties.Count > 0)
                         {
-                            var arrayOriginal = (column.ExtendedProperties["OriginalName"] as string).ToString().Split('-');
+                            var arrayOriginal = (column.ExtendedProperties["OriginalName"] as string).Split('-');
                             if (arrayOriginal.Length > 1)
                             {
                                 // 2 columns avaiable
@@ -253,7 +252,7 @@ namespace BoardAdapters.Odata
                                         }
                                         else
                                         {
-                                            var newValues = (valueItems as List<IDictionary<string, object>>).First();
+                                            var newValues = valueItems.First();
                                             string columnName = column.ExtendedProperties["NewColumn"].ToString().Trim();
                                             cellObject = newValues[columnName];
                                         }

@@ -77,7 +77,7 @@ namespace BoardAdapters.REST
 
                 var request = new RestRequest(query, (Method)connection.RestMethod);
 
-                var response = Client.Execute(request) as RestResponse;
+                var response = Client.Execute(request);
                 if (response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK)
                 {
                     if (response.ContentType.Contains("json"))
@@ -88,7 +88,6 @@ namespace BoardAdapters.REST
                         try
                         {
                             JArray jsonArray = (JArray)JsonConvert.DeserializeObject(json);
-                            TableResult = new DataTable();
                             TableResult = (DataTable)JsonConvert.DeserializeObject(json, (typeof(DataTable)));
                         }
                         catch
@@ -189,7 +188,7 @@ namespace BoardAdapters.REST
                     KeyValuePair<string, string> val = (KeyValuePair<string, string>)item;
                     if (val.Key == column.ToString())
                     {
-                        row[column.ToString()] = ((KeyValuePair<string, string>)item).Value;
+                        row[column.ToString()] = val.Value;
                     }
                 }
             }
@@ -264,17 +263,15 @@ namespace BoardAdapters.REST
 
         private string GetCommonColumn(DataTable table1, DataTable table2)
         {
-            string commonCol = "";
-
             foreach (DataColumn column in table1.Columns)
             {
                 if (table2.Columns.Contains(column.ColumnName + "_"))
                 {
-                    return commonCol = column.ColumnName;
+                    return column.ColumnName;
                 }
             }
 
-            return commonCol;
+            return "";
         }
 
         public DataTable MergeTables(DataTable dtFirst, DataTable dtSecond, string CommonColumn)

@@ -122,8 +122,7 @@ namespace BoardAdapters.Salesforce
         {
             XmlDocument xDoc = new XmlDocument();
             xDoc.LoadXml(xml);
-            var dt = PopulateDataTable(xDoc.GetElementsByTagName("record"));
-            return dt;
+            return PopulateDataTable(xDoc.GetElementsByTagName("record"));
         }
 
         private DataTable PopulateDataTable(XmlNodeList nodeList)
@@ -144,7 +143,6 @@ namespace BoardAdapters.Salesforce
             if (record != null)
             {
                 DataRow row = table.NewRow();
-                DataColumn column;
                 foreach (XmlNode xmlNode in record)
                 {
                     if (xmlNode.Name != "sf:type")
@@ -155,7 +153,7 @@ namespace BoardAdapters.Salesforce
                         {
                             if (!table.Columns.Contains(columnNamePrefix + xmlNode.LocalName))
                             {
-                                column = table.Columns.Add(columnNamePrefix + xmlNode.LocalName);
+                                table.Columns.Add(columnNamePrefix + xmlNode.LocalName);
                             }
                             if (row != null)
                                 row[index] = xmlNode.InnerText;
@@ -191,7 +189,7 @@ namespace BoardAdapters.Salesforce
                                 {
                                     if (!table.Columns.Contains(prefix + node.LocalName))
                                     {
-                                        column = table.Columns.Add(prefix + node.LocalName);
+                                        table.Columns.Add(prefix + node.LocalName);
                                     }
                                     if (row != null)
                                         row[index] = node.InnerText;
@@ -219,7 +217,6 @@ namespace BoardAdapters.Salesforce
 
             if (record != null)
             {
-                DataColumn column;
                 foreach (XmlNode xmlNode in record)
                 {
                     if (xmlNode.Name != "sf:type")
@@ -230,7 +227,7 @@ namespace BoardAdapters.Salesforce
                         {
                             if (!table.Columns.Contains(columnNamePrefix + xmlNode.LocalName))
                             {
-                                column = table.Columns.Add(columnNamePrefix + xmlNode.LocalName);
+                                table.Columns.Add(columnNamePrefix + xmlNode.LocalName);
                             }
                             values.Add(xmlNode.InnerText);
                             index++;
@@ -264,7 +261,7 @@ namespace BoardAdapters.Salesforce
                                 {
                                     if (!table.Columns.Contains(prefix + node.LocalName))
                                     {
-                                        column = table.Columns.Add(prefix + node.LocalName);
+                                        table.Columns.Add(prefix + node.LocalName);
                                     }
                                     values.Add(node.InnerText);
                                     index++;
@@ -287,9 +284,7 @@ namespace BoardAdapters.Salesforce
             DataTable resultSet = new DataTable();
             try
             {
-                var queryStatement = query.Statement;
-
-                var qr = _binding.queryAll(queryStatement);
+                var qr = _binding.queryAll(query.Statement);
 
                 resultSet = PasteResultSetToDataTable(qr);
                 AdjustResult(query,resultSet);
@@ -399,8 +394,7 @@ namespace BoardAdapters.Salesforce
                 }
             }
 
-            var retv = fields.Select(f => f.FieldName).ToArray();
-            return retv;
+            return fields.Select(f => f.FieldName).ToArray();
 
         }
 
