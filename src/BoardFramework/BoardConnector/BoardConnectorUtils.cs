@@ -136,12 +136,7 @@ namespace BoardAdapters.Utils
 					}
 					catch (System.Exception)
 					{
-						// Put the saved files back from their backups
-						foreach (FileInfo file in info.GetFiles("*" + QueryExt + BakExt))
-						{
-							file.CopyTo(file.FullName.Remove(file.FullName.Length - BakExt.Length), true);
-							file.Delete();
-						}
+						RestoreBackups(info, QueryExt);
 						throw;
 					}
 				}
@@ -210,12 +205,7 @@ namespace BoardAdapters.Utils
 					}
 					catch (System.Exception)
 					{
-						// Put the saved files back from their backups
-						foreach (FileInfo file in info.GetFiles("*" + ConnExt + BakExt))
-						{
-							file.CopyTo(file.FullName.Remove(file.FullName.Length - BakExt.Length), true);
-							file.Delete();
-						}
+						RestoreBackups(info, ConnExt);
 						throw;
 					}
 				}
@@ -227,6 +217,17 @@ namespace BoardAdapters.Utils
 			catch
 			{
 				throw new AdapterSerializationException(Localize.Me("Unable to save the Connections"));
+			}
+		}
+
+		//-------------------------------
+		// Puts the saved files of one extension back from their backups
+		private static void RestoreBackups(DirectoryInfo info, string extension)
+		{
+			foreach (FileInfo file in info.GetFiles("*" + extension + BakExt))
+			{
+				file.CopyTo(file.FullName.Remove(file.FullName.Length - BakExt.Length), true);
+				file.Delete();
 			}
 		}
 
